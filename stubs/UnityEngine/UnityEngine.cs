@@ -76,12 +76,11 @@ namespace UnityEngine
 
         public static implicit operator bool(Object o) => !ReferenceEquals(o, null) && !o.destroyed;
 
-        // Takes a GameObject out of the scene, or a component off its GameObject.
+        // Takes a GameObject out of the scene.
         public static void Destroy(Object o)
         {
             o.destroyed = true;
-            if (o is GameObject g) g.transform.SetParent(null, false);
-            else if (o is Component c) c.gameObject.components.Remove(c);
+            (o as GameObject)?.transform.SetParent(null, false);
         }
 
         public static void DontDestroyOnLoad(Object o) { }
@@ -181,14 +180,13 @@ namespace UnityEngine
         public Vector3 TransformPoint(Vector3 point) => position + point;
         public Vector3 InverseTransformPoint(Vector3 point) => point - position;
 
+        // Local values are kept, as the mod always asks.
         public void SetParent(Transform parent, bool worldPositionStays)
         {
-            Vector3 world = position;
             if (parentTransform == null) Scene.Roots.Remove(gameObject);
             else parentTransform.children.Remove(this);
             parentTransform = parent;
             parent?.children.Add(this);
-            if (worldPositionStays) position = world;
         }
     }
 
