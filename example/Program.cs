@@ -37,15 +37,14 @@ while ((command = Console.ReadLine()) != null)
             Game.Get().StartRun();
             break;
         case "click":
-            var buttons = Canvases().Reverse().SelectMany(c => Tree(c, 0)).Select(t => t.Item1.GetComponent<Button>())
-                .Where(b => b != null && b.gameObject.GetComponentInChildren<Text>().text == words[1]).ToList();
+            var buttons = TopmostFirst<Button>().Where(b => b.gameObject.GetComponentInChildren<Text>().text == words[1]).ToList();
             int n = words.Length > 2 ? int.Parse(words[2]) : 1;
             if (buttons.Count < n) Console.WriteLine($"no button {words[1]} {n}");
             else if (buttons[n - 1].interactable) buttons[n - 1].onClick.Invoke();
             break;
         case "type":
             var text = command.Length > 5 ? command.Substring(5) : "";
-            var field = Canvases().Reverse().SelectMany(c => Tree(c, 0)).Select(t => t.Item1.GetComponent<InputField>()).First(f => f != null);
+            var field = TopmostFirst<InputField>().First();
             field.text = text;
             field.onEndEdit.Invoke(text);
             break;
@@ -79,6 +78,10 @@ while ((command = Console.ReadLine()) != null)
 // The active canvases in drawing order.
 IEnumerable<GameObject> Canvases() =>
     Scene.Roots.Where(g => g.activeSelf && g.GetComponent<Canvas>() != null).OrderBy(g => g.GetComponent<Canvas>().sortingOrder).ToList();
+
+// The active controls of a kind, topmost canvas first.
+IEnumerable<T> TopmostFirst<T>() where T : Component =>
+    Canvases().Reverse().SelectMany(c => Tree(c, 0)).Select(t => t.Item1.GetComponent<T>()).Where(c => c != null);
 
 IEnumerable<(GameObject, int)> Tree(GameObject g, int depth) =>
     !g.activeSelf ? [] : Enumerable.Range(0, g.transform.childCount)
