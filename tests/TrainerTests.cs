@@ -1,6 +1,7 @@
 using System.Diagnostics;
 using System.Text;
 using System.Text.RegularExpressions;
+using JTW;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityGameUI;
@@ -67,6 +68,12 @@ public class TrainerTests
         Assert.Equal("Images/Relics/fire_ball", cells[0].Groups[2].Value);
         Assert.Equal(new[] { "火球", "金箍" }, cells.Take(2).Select(m => m.Groups[3].Value));
         Assert.DoesNotContain("Relic/IDS", grid);
+
+        // In the engine itself: drawing the cells leaves no copy of the merchant prefab in the scene.
+        Game.Get().RelicPool.Add(new Relic { OriginalName = "Fire Ball", Name = "火球" });
+        Game.Get().StartRun();
+        ScriptTrainer.MainWindow.Initialize();
+        Assert.DoesNotContain(Scene.Roots, g => g.name.EndsWith("(Clone)"));
     }
 
     [Fact]
@@ -76,6 +83,7 @@ public class TrainerTests
         Assert.Contains("text \"1 / 3\"", output);
         Assert.Equal("3 / 3", LastLabel(output));
         Assert.Equal(new[] { "遗物31" }, Names(LastGrid(output)));
+        Assert.Single(Regex.Matches(output.Substring(output.LastIndexOf("\nCanvas ")), "600x300"));
 
         Assert.Equal("1 / 2", LastLabel(Host(Pool(30, 1), "run", "click 下一页", "show")));
     }

@@ -181,13 +181,14 @@ namespace ScriptTrainer
                 // The cursor is reset to the grid's top-left corner; each row then steps down by
                 // 60 through hr.
                 elementX = -200; elementY = 125;
-                // Entries recorded on the previous rebuild are destroyed, and the list is emptied
-                // so it holds only this page's buttons.
+                // Entries recorded on the previous rebuild are destroyed with the previous panel,
+                // and the list is emptied so it holds only this page's buttons.
                 foreach (var btn in ItemButtons)
                 {
                     Component.Destroy(btn);
                 }
                 ItemButtons.Clear();
+                if (ItemPanel) Component.Destroy(ItemPanel);
 
                 ItemPanel = UIControls.createUIPanel(Panel, "300", "600");
 
@@ -481,7 +482,8 @@ namespace ScriptTrainer
             // Each call instantiates the merchant relic prefab and sets it up at price 0 with
             // enough gold. It then points the sprite bank at a path built from OriginalName,
             // lower-cased with spaces turned into underscores, so "Fire Ball" becomes
-            // "Images/Relics/fire_ball". It returns null with an error log if the bank is missing.
+            // "Images/Relics/fire_ball". The copy is destroyed either way. It returns null with an
+            // error log if the bank is missing.
             GameObject InstantiateRelicUI = Resources.Load<GameObject>("CombatObjects/RelicUIInMerchant");
             LocMerchant.RelicInfo newRelicInfo = default(LocMerchant.RelicInfo);
             newRelicInfo.Relic = item;
@@ -495,11 +497,13 @@ namespace ScriptTrainer
             if (spriteBank)
             {
                 spriteBank.SpriteKey = s;
+                UnityEngine.Object.Destroy(newItem);
                 return spriteBank.spriteData;
             }
             else
             {
                 Debug.LogError("NULL Sprite Bank");
+                UnityEngine.Object.Destroy(newItem);
                 return null;
             }
         }
