@@ -69,7 +69,7 @@ namespace ScriptTrainer
         {
             // The tooltip prefab has to be loaded here, before any dialog opens, because
             // SpawnEquipmentInputDialog instantiates it.
-            m_tooltipcompanionSetInLocation = Resources.Load<GameObject>("UI/TooltipText");
+            m_tooltipPrefab = Resources.Load<GameObject>("UI/TooltipText");
 
             SearchBar(Panel);
 
@@ -277,7 +277,7 @@ namespace ScriptTrainer
             var textcolor = "#FFFFFFFF";
 
              // The tooltip instance is created unparented, and Popup then moves it onto the panel.
-             var m_tooltip = UnityEngine.GameObject.Instantiate(m_tooltipcompanionSetInLocation);
+             var m_tooltip = UnityEngine.GameObject.Instantiate(m_tooltipPrefab);
             var component_tooltip = m_tooltip.GetComponent<TooltipTextScript>();
             component_tooltip.SetText(Description, new TooltipTextScript.PopupTextLayoutInfo());
             component_tooltip.SetFontSize(18);
@@ -465,7 +465,7 @@ namespace ScriptTrainer
         }
 
         //其他支持程序
-        static GameObject m_tooltipcompanionSetInLocation = null;
+        static GameObject m_tooltipPrefab = null;
         private static string GetItemName(Relic item)
         {
             return item.Name;
