@@ -45,7 +45,7 @@ namespace ScriptTrainer
         /// <summary>
         /// Page size of fifteen, used both to slice the list and to count pages.
         /// </summary>
-        static int conunt = 15;
+        static int pageSize = 15;
         static string searchText = "";
         /// <summary>
         /// Page label, created only once; because the field is static, later instances reuse the
@@ -416,8 +416,8 @@ namespace ScriptTrainer
             List<Relic> returnList = new List<Relic>();
             // Page 2 covers indices 15 to 29. Indices past the end are skipped, so the last page
             // may be short and a page beyond the end is empty.
-            int startIndex = (page - 1) * RelicWindow.conunt;
-            int endIndex = startIndex + RelicWindow.conunt;
+            int startIndex = (page - 1) * RelicWindow.pageSize;
+            int endIndex = startIndex + RelicWindow.pageSize;
             for (int i = startIndex; i < endIndex; i++)
             {
                 if (i < myList.Count)
@@ -427,8 +427,8 @@ namespace ScriptTrainer
             }
 
             // The page count is rounded up: 31 relics give 3 pages, 30 give 2, and 0 give 0.
-            if (myList.Count % RelicWindow.conunt != 0) maxPage = (myList.Count / RelicWindow.conunt) + 1;
-            else maxPage = myList.Count / RelicWindow.conunt;
+            if (myList.Count % RelicWindow.pageSize != 0) maxPage = (myList.Count / RelicWindow.pageSize) + 1;
+            else maxPage = myList.Count / RelicWindow.pageSize;
 
             return returnList;
 
