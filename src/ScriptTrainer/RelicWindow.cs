@@ -144,9 +144,9 @@ namespace ScriptTrainer
             }
 
 
-            var item_buttons = "#8C9EFFFF";
+            var buttonColor = "#8C9EFFFF";
 
-            var button1 = UIControls.createUIButton(page, item_buttons, "上一页", () =>
+            var button1 = UIControls.createUIButton(page, buttonColor, "上一页", () =>
             {
                 // Going back never drops below page 1.
                 RelicWindow.page--;
@@ -156,7 +156,7 @@ namespace ScriptTrainer
             });
             button1.GetComponent<RectTransform>().sizeDelta = new UnityEngine.Vector2(60, 20);
             button1.GetComponent<RectTransform>().localPosition = new UnityEngine.Vector3(-100, 0, 0);
-            var button2 = UIControls.createUIButton(page, item_buttons, "下一页", () =>
+            var button2 = UIControls.createUIButton(page, buttonColor, "下一页", () =>
             {
                 // Going forward is clamped to maxPage, then to 1. With zero matches maxPage is 0,
                 // so the first clamp gives 0 and the second restores 1.
