@@ -249,9 +249,8 @@ namespace ScriptTrainer
             RectTransform component = anchorObject.GetComponent<RectTransform>();
             component.anchorMin = new Vector2(0.5f, 0.5f);
             component.anchorMax = new Vector2(0.5f, 0.5f);
-            Vector2 vector3 = offset;
             component.SetParent(rootUI.transform, false);
-            component.anchoredPosition = new Vector2(vector.x, vector.y) + vector3;
+            component.anchoredPosition = new Vector2(vector.x, vector.y) + offset;
         }
 
         public static void SpawnEquipmentInputDialog(string ButtonText, string Description, UnityAction onFinish)
@@ -281,7 +280,6 @@ namespace ScriptTrainer
             var component_tooltip = m_tooltip.GetComponent<TooltipTextScript>();
             component_tooltip.SetText(Description, new TooltipTextScript.PopupTextLayoutInfo());
             component_tooltip.SetFontSize(18);
-            var rectTransform_tooltip = m_tooltip.GetComponent<RectTransform>();
             Popup(component_tooltip, panel, new Vector2(-50, 0));
             component_tooltip.ShowTooltip(true, 0f);
 
